@@ -1,0 +1,6 @@
+namespace UFIDA.U8.UAP.Runtime.Filter
+{
+    public class FilterControl
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace UFIDA.U8.UAP.Runtime.Filter
+{
+    public delegate void FilterEventHandler(object sender, FilterEventArgs e);
+    public delegate void SolutionEventHandler(object sender, FilterSolutionEventArgs e);
+
+    /// <summary>
+    /// 方案类型，公共、个人、高级
+    /// </summary>
+    public enum SolutionType : int
+    {
+        Public,
+        Customer,
+        Advance,
+        /// <summary>
+        /// Marks the "please choose" placeholder rather than a stored scheme; the values run from 0
+        /// to 3.
+        /// </summary>
+        Null
+    }
+}
