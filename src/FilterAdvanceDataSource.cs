@@ -255,7 +255,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         /// 构建高级过滤项字符串
         /// </summary>
         /// <returns>高级过滤项字符串</returns>
-        private string BuildAdvanceFilterString()
+        internal string BuildAdvanceFilterString()
         {
             var rootItem = new XElement("root");
             foreach (var dr in table.Rows)

@@ -9,7 +9,6 @@ using UFIDA.U8.Edit.Data;
 using UFIDA.U8.UAP.Runtime.Filter.Resource;
 using UFIDA.U8.UAP.UI;
 using UFIDA.U8.Controls;
-using UFIDA.U8.Portal.Proxy;
 using UFIDA.U8.UAP.Filter;
 
 namespace UFIDA.U8.UAP.Runtime.Filter

@@ -18,10 +18,10 @@ namespace UFIDA.U8.UAP.Runtime.Filter
     /// </summary>
     public class FilterDataSource : IEditDataSource, System.ComponentModel.INotifyPropertyChanged
     {
-        DataTable table = new DataTable("sourceTable");
+        internal DataTable table = new DataTable("sourceTable");
         //参照的未经过赋值的表
-        DataTable tableHidden=null;
-        Dictionary<string, FilterItem> filterItems;
+        internal DataTable tableHidden=null;
+        internal Dictionary<string, FilterItem> filterItems;
         string FilterMeta;
       
         string[] periodInfo;
@@ -34,7 +34,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         }
 
         //根据MetaData创建表格并赋初始值
-        void CrateDataTable()
+        internal void CrateDataTable()
         {
             // PK goes in first so that the hidden table's clone and the row key both carry it.
             table.Columns.Add(new DataColumn("PK", typeof(string)));
@@ -392,7 +392,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         /// Emits one Element per filled left-hand box, inside a filterXml root. Empty boxes produce
         /// no condition, even when the right-hand box is filled.
         /// </summary>
-        string BuildFilterXmlString()
+        internal string BuildFilterXmlString()
         {
             XElement root = new XElement("filterXml");
             XElement itemElement;

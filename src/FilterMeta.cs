@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Xml.Linq;
 using UFIDA.U8.UAP.Runtime.BusinessObject;
 using UFIDA.U8.Silverlight.DataSet;

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using System.Collections;
 using UFIDA.U8.Silverlight.DataSet;
 using UFIDA.U8.Edit.Data;
-using UFIDA.U8.Silverlight.Controls;
 
 namespace UFIDA.U8.UAP.Runtime.Filter
 {

@@ -2,15 +2,9 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
-using UFIDA.U8.UAP.Runtime.Common;
 using UFIDA.U8.ViewModel;
 using UFIDA.U8.ViewModel.Controls;
-using UFIDA.U8.ViewModel.ViewModels;
-using UFIDA.U8.ViewModel.Controls.Grid;
 using UFIDA.U8.Controls;
-using System.Windows.Controls.Primitives;
 using UFIDA.U8.UAP.Runtime.Filter;
 using UFIDA.U8.UAP.Runtime.Filter.Resource;
 namespace UFIDA.U8.UAP.Runtime.Filter

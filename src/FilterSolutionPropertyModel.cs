@@ -1,11 +1,7 @@
 using System;
 using UFIDA.U8.ViewModel.ComponentModel;
-using UFIDA.U8.UAP.Services.CodeBaseData.Model.DataModel;
-using UFIDA.U8.UAP.Services.CodeBaseData;
 using UFIDA.U8.Edit.Data;
 using UFIDA.U8.Silverlight.DataSet;
-using UFIDA.U8.UAP.MD.SL.ModelBase;
-using UFIDA.U8.UAP.Runtime.Common;
 using UFIDA.U8.Controls;
 using UFIDA.U8.UAP.Runtime.Filter.Resource;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using UFIDA.U8.Controls;
 
 namespace UFIDA.U8.UAP.Runtime.Filter

@@ -1,17 +1,11 @@
 using System;
 using System.Windows;
-using System.Windows.Browser;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using UFIDA.U8.UAP.Services.UAPFacade.UI;
 using SelsaRo.U8.Framework.Login.UI;
-using UFIDA.U8.Portal.UAPFacade;
 using UFIDA.U8.Controls;
-using UFIDA.U8.Portal.Proxy;
 using UFIDA.U8.ViewModel.ComponentModel;
 using UFIDA.U8.ViewModel.Controls;
-using UFIDA.U8.UAP.Runtime.Common;
 using UFIDA.U8.UAP.Runtime.Filter.Resource;
 
 namespace UFIDA.U8.UAP.Runtime.Filter

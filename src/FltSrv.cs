@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Commons;
-using UFIDA.U8.UAP.AppServer;
 using UFIDA.U8.ViewModel;
 using UFIDA.U8.Edit.Data;
 using UFIDA.U8.ViewModel.Interactivity;
@@ -85,7 +83,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 //没有加载过滤方案但状态已经保存了
                 else if (!string.IsNullOrEmpty(this.filterSolutionMeta) && this._periodInfo!=null && !string.IsNullOrEmpty(this.filterID))
                 {
-                    return new FilterDataSource(this.filterID, this.filterSolutionMeta, this._periodInfo);
+                    return new FilterDataSource(this.filterSolutionMeta, this._periodInfo);
                 }
                 else
                 {
@@ -270,11 +268,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 if (this.FilterBaseViewModel != null)
                 {
-                    return this.FilterBaseViewModel.AdvanceViewModel.DataSource.advanceFilterListStr;
+                    return this.FilterBaseViewModel.AdvanceViewModel.DataSource.BuildAdvanceFilterString();
                 }
                 else if (this.AdvanceDataSource != null)
                 {
-                    return this.AdvanceDataSource.advanceFilterListStr;
+                    return this.AdvanceDataSource.BuildAdvanceFilterString();
                 }
                 else
                 {
@@ -446,7 +444,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 this.FilterBaseViewModel.DataSource.tableHidden.Clear();
                 this.FilterBaseViewModel.DataSource.table.Columns.Clear();
                 this.FilterBaseViewModel.DataSource.tableHidden.Columns.Clear();
-                this.FilterBaseViewModel.DataSource.CrateDataTable(solutionId);
+                this.FilterBaseViewModel.DataSource.CrateDataTable();
                 string tempErrString = string.Empty;
                 if (!this.FilterBaseViewModel.DataSource.IsOk(out tempErrString))
                 {

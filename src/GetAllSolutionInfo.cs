@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using UFIDA.U8.UAP.Runtime.BusinessObject;
 using System.Collections.ObjectModel;
 using UFIDA.U8.Silverlight.DataSet;
