@@ -176,9 +176,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             FilterItem item;
             foreach (var itemElement in itemElements)
             {
-                // GetAttributeValue returns "" for a missing attribute, not null, so an item
-                // without mustinput counts as required. Only "0" allows empty. A missing or
-                // non-numeric position makes int.Parse throw, which stops the whole parse.
+                // GetAttributeValue returns "" for a missing attribute, so an item without
+                // mustinput, or with "0", allows empty. A missing or non-numeric position makes
+                // int.Parse throw, which stops the whole parse.
                 item = new FilterItem
                 {
                     Name = GetAttributeValue(itemElement, "name"),
@@ -186,7 +186,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     Operator = GetAttributeValue(itemElement, "commonlogic"),
                     Value = GetDefaultData(itemElement),
                     IsRangeInput = GetAttributeValue(itemElement, "rangeinput") == "1" ? true : false,
-                    NullAble = GetAttributeValue(itemElement, "mustinput") == null ? true : GetAttributeValue(itemElement, "mustinput") == "0" ? true : false,
+                    NullAble = GetAttributeValue(itemElement, "mustinput") == "" ? true : GetAttributeValue(itemElement, "mustinput") == "0" ? true : false,
                     Caption = GetCaption(itemElement),
                     IsCommon = GetAttributeValue(itemElement, "iscommon") == "1" ? true : false,
                     IsMultSelect = GetAttributeValue(itemElement, "multselect") == null ? false : GetAttributeValue(itemElement, "multselect") == "1" ? true : false,

@@ -52,8 +52,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 langElement = XElement.Parse(baseLangMeta);
             }
-            // Language captions and the "@" stripping below run only when custom language metadata
-            // is present. With base language data alone, captions keep their raw values.
+            // Custom language items follow the standard ones; the captions below apply whenever any
+            // language metadata exists.
             if (!string.IsNullOrEmpty(devLangMeta))
             {
                 var tempElemnt = XElement.Parse(devLangMeta);
@@ -62,7 +62,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 {
                     langElement.Add(item);
                 }
-
+            }
+            if (!string.IsNullOrEmpty(baseLangMeta) || !string.IsNullOrEmpty(devLangMeta))
+            {
                 //语言处理
                 var items = element.Descendants("item");
                 // Every item must carry a name attribute here, or reading it throws.

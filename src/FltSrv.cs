@@ -340,13 +340,14 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     foreach (var key in this.TempBusData.Keys)
                     {
                         string value = this.TempBusData[key];
-                        temp = temp + key + "='" + (value == null ? null : value.Replace("'", "''")) + "'";
+                        temp = temp + " and " + key + "='" + (value == null ? null : value.Replace("'", "''")) + "'";
                     }
                 }
                 //进行还原，不然过滤方案使用优化方式会出错
                 _filterStr = string.Empty;
                 this.TempBusData.Clear();
-                return FilterStringBuilder.BuildFilterSqlString(filterListStr) + temp;
+                string sql = FilterStringBuilder.BuildFilterSqlString(filterListStr) + temp;
+                return sql.StartsWith(" and ") ? sql.Substring(" and ".Length) : sql;
             }
             else
             {

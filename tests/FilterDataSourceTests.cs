@@ -33,6 +33,19 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
         }
 
         [Fact]
+        public void MissingMustInputAllowsEmpty()
+        {
+            string meta = @"<root>
+  <item name=""a"" fieldname=""a"" caption=""甲"" iscommon=""1"" position=""1"" />
+  <item name=""b"" fieldname=""b"" caption=""乙"" mustinput=""0"" iscommon=""1"" position=""2"" />
+</root>";
+            string message;
+            Assert.True(new FilterDataSource(meta, Period).IsOk(out message));
+            Assert.False(new FilterDataSource(meta.Replace(@"mustinput=""0""", @"mustinput=""1"""), Period).IsOk(out message));
+            Assert.Equal("乙" + TextResource.NotEmpty, message);
+        }
+
+        [Fact]
         public void DateParametersTakeTodayAndTheSession()
         {
             string meta = @"<root>

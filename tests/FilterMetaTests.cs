@@ -39,5 +39,16 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.Equal(SolutionType.Public, solution.Type);
             Assert.Null(FilterMeta.GetSolution(""));
         }
+
+        [Fact]
+        public void StandardLanguageCaptionsApplyWithoutCustomOnes()
+        {
+            string filterId = Db.NewFilter();
+            Db.Language(filterId, "U870", @"<root><item name=""cCode"" caption=""@单据号"" /></root>");
+
+            string meta = FilterMeta.GetFilterMeta(filterId, "zh-CN", false);
+            Assert.Equal("单据号", (string)Item(meta, "cCode").Attribute("caption"));
+            Assert.Equal("金额", (string)Item(meta, "iMoney").Attribute("caption"));
+        }
     }
 }

@@ -50,6 +50,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.Equal("cDepCode in ('01','02')", srv.GetFltSqlDirectly());
             Assert.False(srv.ForSum);
 
+            srv.InitFilterItemValue(@"<data><item name=""cCode"" value=""001"" /><item name=""cOther"" value=""x"" /><item name=""cThird"" value=""y'"" /></data>");
+            Assert.Equal("cCode in ('001') and cOther='x' and cThird='y'''", srv.GetFltSqlDirectly());
+            srv.InitFilterItemValue(@"<data><item name=""cOther"" value=""x"" /></data>");
+            Assert.Equal("cOther='x'", srv.GetFltSqlDirectly());
+
             Assert.Equal("cCode like '%A%'", srv.GetFltSqlDirectly(@"<data><item name=""cCode"" fieldname=""cCode"" operator=""like"" value=""A"" type=""string"" /></data>"));
             Assert.Null(srv.GetFltSqlDirectly(""));
         }
