@@ -179,7 +179,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             string advanceFilterString = this.fltSrv.ResultAdvanceFilterStr;
             if (!string.IsNullOrEmpty(advanceFilterString))
             {
-                filterString = string.IsNullOrEmpty(filterString) ? advanceFilterString : filterString + " and " + advanceFilterString;
+                filterString = string.IsNullOrEmpty(filterString) ? advanceFilterString : filterString + " and (" + advanceFilterString + ")";
             }
             if (this.FilterComplete != null)
             {

@@ -31,7 +31,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
         {
             clsLogin login = Db.SignIn();
             string filterId = Db.NewFilter();
-            Db.Solution(filterId, "高级", true, false, true, @"<root><item key=""k1"" editname=""cMemo"" level=""1"" comparesymbol=""like"" logicsymbol=""first"" displayvalue=""x"" /></root>");
+            Db.Solution(filterId, "高级", true, false, true, @"<root><item key=""k1"" editname=""cMemo"" level=""1"" comparesymbol=""like"" logicsymbol=""first"" displayvalue=""x"" />
+                  <item key=""k2"" editname=""iMoney"" level=""2"" comparesymbol=""&lt;"" logicsymbol=""Or"" displayvalue=""3"" /></root>");
             FilterWindow window = new FilterWindow();
             int closed = 0;
             window.Closed += (sender, e) => closed++;
@@ -48,7 +49,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.DoesNotContain(form, Form.OpenForms);
             Assert.False(window.Cancel);
             Assert.True(window.ForSum);
-            Assert.Equal("cCode = '001' and iMoney >= 10 and iMoney <= 20 and cDepCode = '01' and dDate = '" + DateTime.Parse("2026-01-01").ToShortDateString() + "' and cMemo like '%x%'",
+            Assert.Equal("cCode = '001' and iMoney >= 10 and iMoney <= 20 and cDepCode = '01' and dDate = '" + DateTime.Parse("2026-01-01").ToShortDateString() + "' and (cMemo like '%x%' or (iMoney < 3))",
                 window.FilterString);
         }
 
