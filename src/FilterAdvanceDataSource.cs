@@ -190,7 +190,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         {
             for (int i = 0; i < table.Rows.Count; i++)
             {
-                if ((object)table.Rows[i][RowKeyField] == rowKey)
+                if (object.Equals(table.Rows[i][RowKeyField], rowKey))
                 {
                     return GetData(i, columnKey, bandLevel);
                 }
@@ -264,7 +264,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                                  new XAttribute("logic", dr["Logic"]),
                                  new XAttribute("level", dr["Level"]),
                                  new XAttribute("operator", dr["Operator"]),
-                                 new XAttribute("value", dr["Value"]),
+                                 new XAttribute("value", dr["Value"] ?? ""),
                                  new XAttribute("type", filterItems[dr["Condition"]].RefType)
                              );
                 rootItem.Add(element);

@@ -74,9 +74,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         {
             // A null or empty default gives an empty cell.
             if (string.IsNullOrEmpty(parameter)) { return null; }
-            // v starts as the parameter, so a session date that is not filled in leaves the
-            // literal text (for example "@Date007") in the cell.
-            string v = parameter;
+            // v starts empty, so a session date that is not filled in leaves the cell empty.
+            string v = null;
             //需要用到的动态参数有：@Date001 - @Date015 。无
             switch (parameter)
             {
@@ -240,7 +239,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 if (item.ColumnName == "PK") { continue; }
                 //忽略范围输入的第二个输入框
-                if (!item.ColumnName.Contains(CONSTVALUE.FIELDNAME_RANGETO))//过滤范围输入时的2的那个
+                if (!item.ColumnName.EndsWith(CONSTVALUE.FIELDNAME_RANGETO))//过滤范围输入时的2的那个
                 {
                     // Every remaining column was created from filterItems under item.Name, so this
                     // lookup finds it.

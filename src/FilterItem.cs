@@ -238,14 +238,15 @@ namespace UFIDA.U8.UAP.Runtime.Filter
 
         private static string[] GetDefaultData(XElement item)
         {
-            // Without descvalue both defaults are null. A descvalue with no marker splits into a
-            // single element.
+            // Without descvalue both defaults are null. A descvalue with no marker gives its text
+            // and null.
             string[] data=new string[2];
             string descValue;
             if (GetAttributeValue(item, "descvalue") != null && GetAttributeValue(item,"descvalue")!="")
             {
                 descValue = GetAttributeValue(item, "descvalue");
                 data = descValue.Split(new string[] { "[####]" }, System.StringSplitOptions.None);
+                if (data.Length == 1) { data = new string[] { descValue, null }; }
             }           
             return data;
         }

@@ -83,7 +83,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             for (int r = 0; r < this.table.Rows.Count; r++)
             {
                 // Rows are matched on the Name column (RowKeyField), and the first match wins.
-                if (this.table.Rows[r][this.RowKeyField] == rowKey)
+                if (object.Equals(this.table.Rows[r][this.RowKeyField], rowKey))
                 {
                     return GetData(r, columnKey, bandLevel);
                 }

@@ -27,8 +27,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         public event EventHandler ConfigCompleted;
 
         /// <summary>
-        /// A single window instance is reused for each call to ShowView. Every call adds another
-        /// Closed handler, so after repeated opens ConfigCompleted fires once per earlier call.
+        /// A single window instance is reused for each call to ShowView, which keeps one Closed
+        /// handler on it, so ConfigCompleted fires once per close.
         /// </summary>
         internal Form configWindow = new Form();
         Form window = new Form();
@@ -78,6 +78,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             window.Content = view;
             window.Width = 640;
             window.Height = 480;
+            window.Closed -= window_Closed;
             window.Closed += window_Closed;
             window.Show();
             return window;

@@ -74,9 +74,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter
 
         void form_Closed(object sender, EventArgs e)
         {
-            // Cancel is true only when DialogResult is false. When it is null, Cancel stays false
-            // and FilterString keeps the last value set.
-            this.Cancel = this.form.DialogResult == false;            
+            // Cancel is true unless a filter set DialogResult to true; closing the window without
+            // filtering cancels too.
+            this.Cancel = this.form.DialogResult != true;            
             if (this.Cancel)
             {
                 this.FilterString = null;

@@ -83,7 +83,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 //没有加载过滤方案但状态已经保存了
                 else if (!string.IsNullOrEmpty(this.filterSolutionMeta) && this._periodInfo!=null && !string.IsNullOrEmpty(this.filterID))
                 {
-                    return new FilterDataSource(this.filterSolutionMeta, this._periodInfo);
+                    return this.filterDataSource ?? (this.filterDataSource = new FilterDataSource(this.filterSolutionMeta, this._periodInfo));
                 }
                 else
                 {
@@ -284,6 +284,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         private string filterBaseMeta = string.Empty;
         private string filterSolutionMeta = string.Empty;
         private string[] _periodInfo;
+        private FilterDataSource filterDataSource;
         private string filterID = string.Empty;
 
 
@@ -387,7 +388,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                         {
                             if (!BFieldExist(item.Attribute("name").Value))
                             {
-                                this.TempBusData.Add(item.Attribute("name").Value, item.Attribute("value").Value);
+                                this.TempBusData[item.Attribute("name").Value] = item.Attribute("value").Value;
                                 continue;
                             }
                             FilterItem fltItem = this.FilterDataSource.filterItems[item.Attribute("name").Value];
@@ -438,6 +439,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         {
             //ERP用
             filterSolutionMeta = FilterMeta.GetFilterMeta(filterId, languageId, solutionId);
+            this.filterDataSource = null;
             if (this.FilterBaseViewModel != null && this.FilterBaseViewModel.DataSource != null && !string.IsNullOrEmpty(filterSolutionMeta))
             {
                 this.FilterBaseViewModel.DataSource.filterItems = FilterMetaParser.GetItems(this.filterSolutionMeta);

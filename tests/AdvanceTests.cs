@@ -25,6 +25,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
 
             Assert.Equal(4, source.GetCount());
             Assert.Equal("2", source.GetData(2, "Level", 0));
+            Assert.Equal("2", source.GetData("k2", "Level", 0));
             string message;
             Assert.True(source.IsOk(out message));
             Assert.Equal("cCode = '001' and (iMoney >= 10 or cDepCode in ('01','02')) and cMemo like '%x%'", source.GetAdvanceFilterString());
@@ -55,6 +56,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             object key = source.GetData(4, source.RowKeyField, 0);
             model.SetFilterItemProperty(new EditCellInfo() { RowKey = key, ColumnKey = "Condition" }, "cCode");
             model.SetFilterItemProperty(new EditCellInfo() { RowKey = key, ColumnKey = "Operator" }, "<>");
+            Assert.Contains(Loaded + " and (cCode <> '')", Db.Output(model.Test));
             model.SetFilterItemProperty(new EditCellInfo() { RowKey = key, ColumnKey = "Value" }, "9");
             Assert.Contains(Loaded + " and (cCode <> '9')", Db.Output(model.Test));
 

@@ -72,6 +72,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.True(window.Cancel);
             Assert.Null(window.FilterString);
             Assert.DoesNotContain(form, Form.OpenForms);
+
+            FilterWindow closedWindow = new FilterWindow();
+            closedWindow.ShowFilter(Db.NewFilter(), login);
+            Form.OpenForms.Last().Close();
+            Assert.True(closedWindow.Cancel);
         }
 
         [Fact]
@@ -111,6 +116,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.True(((FilterSolutionConfigModel)((View)configForm.Content).ViewModel).IsConfigMode);
             configForm.Close();
             Assert.Equal(1, completed);
+            config.ConfigSolution(filterId, "zh-CN");
+            Form.OpenForms.Last().Close();
+            Assert.Equal(2, completed);
             model.CancelButton();
         }
 

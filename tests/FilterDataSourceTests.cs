@@ -61,7 +61,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.Equal(DateTime.Now.Year + "-01-01", source.GetData(0, "b", 0));
             Assert.Equal("2026-01-31", source.GetData(0, "c", 0));
             Assert.Equal("2026-01-15", source.GetData(0, "d", 0));
-            Assert.Equal("@Date007", source.GetData(0, "e", 0));
+            Assert.Null(source.GetData(0, "e", 0));
             Assert.Null(source.GetData(0, "f", 0));
         }
     }

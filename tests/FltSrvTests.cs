@@ -1,4 +1,5 @@
 using System;
+using UFIDA.U8.Edit.Data;
 using Xunit;
 
 namespace UFIDA.U8.UAP.Runtime.Filter.Tests
@@ -32,6 +33,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.Null(srv.GetData("cDep"));
             Assert.Equal("", srv.ResultAdvanceFilterStr);
             Assert.Equal("<root />", srv.AdvanceFilterListStr);
+
+            srv.SetDefaultData("cCode", new EditDataItem() { NewValue = "B" });
+            Assert.Equal("cCode = 'B' and iMoney >= 100 and iMoney <= 200", srv.ResultFilterStr);
         }
 
         [Fact]
@@ -53,6 +57,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             srv.InitFilterItemValue(@"<data><item name=""cCode"" value=""001"" /><item name=""cOther"" value=""x"" /><item name=""cThird"" value=""y'"" /></data>");
             Assert.Equal("cCode in ('001') and cOther='x' and cThird='y'''", srv.GetFltSqlDirectly());
             srv.InitFilterItemValue(@"<data><item name=""cOther"" value=""x"" /></data>");
+            Assert.Equal("<data />", srv.GetFltListStrDirectly());
             Assert.Equal("cOther='x'", srv.GetFltSqlDirectly());
 
             Assert.Equal("cCode like '%A%'", srv.GetFltSqlDirectly(@"<data><item name=""cCode"" fieldname=""cCode"" operator=""like"" value=""A"" type=""string"" /></data>"));

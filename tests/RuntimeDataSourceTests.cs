@@ -26,6 +26,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Tests
             Assert.Equal(true, source.GetData(2, "IsRangeInput", 0));
             Assert.Equal(true, source.GetData(0, "IsMultSelect", 0));
             Assert.Equal("10", source.GetData(1, "Value1", 0));
+            Assert.Equal("2026-01-31", source.GetData("dDate", "Value2", 0));
+            Assert.Equal("001", new FilterRuntimeDataSource(FilterMetaParser.GetItems(Db.BaseMeta), "<root />", true).GetData(0, "Value1", 0));
 
             source.Up(1);
             source.Down(4);
