@@ -7,7 +7,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
     {
         public string Level { get; set; }  //级别：最多6级
 
-        public string Tilte { get; set; }
+        public string Title { get; set; }
 
         public string Name { get; set; }
 

@@ -26,7 +26,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     {
                         Key = GetAttributeValue(o, "key"),
                         Name = GetAttributeValue(o, "editname"),
-                        Tilte = GetAttributeValue(o, "col11"),
+                        Title = GetAttributeValue(o, "col11"),
                         Level = GetAttributeValue(o, "level"),  //级别
                         CompareSymbol = GetAttributeValue(o, "comparesymbol"),//比较符
                         LogicSymbol = GetAttributeValue(o, "logicsymbol"),  //逻辑符

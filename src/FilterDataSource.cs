@@ -25,16 +25,16 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         string FilterMeta;
       
         string[] periodInfo;
-        public FilterDataSource(string filter,string[] peridInfoStr)
+        public FilterDataSource(string filter,string[] periodInfo)
         {   
-            periodInfo = peridInfoStr;
+            this.periodInfo = periodInfo;
             this.FilterMeta = filter;
             filterItems = FilterMetaParser.GetItems(filter);
-            CrateDataTable();
+            CreateDataTable();
         }
 
         //根据MetaData创建表格并赋初始值
-        internal void CrateDataTable()
+        internal void CreateDataTable()
         {
             // PK goes in first so that the hidden table's clone and the row key both carry it.
             table.Columns.Add(new DataColumn("PK", typeof(string)));
@@ -446,7 +446,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         {
             get
             {
-                // Must match the key column created in CrateDataTable.
+                // Must match the key column created in CreateDataTable.
                 return "PK";
             }
         }

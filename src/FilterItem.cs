@@ -47,11 +47,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         #endregion
 
         #region Operator，SQL过滤语句的操作符
-        string _oprator;
+        string _operator;
         public string Operator
         {
-            get { return _oprator; }
-            set { _oprator = value; }
+            get { return _operator; }
+            set { _operator = value; }
         }
         #endregion
 

@@ -26,8 +26,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             XElement langElement = new XElement("root");
             if (!string.IsNullOrEmpty(baseMeta))
             {
-                var tempElemnt = XElement.Parse(baseMeta);
-                var allItems = tempElemnt.Descendants("item");
+                var tempElement = XElement.Parse(baseMeta);
+                var allItems = tempElement.Descendants("item");
                 foreach (var item in allItems)
                 {
                     // A caption starting with "@" has the marker stripped, so "@Code" shows as
@@ -41,8 +41,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             }
             if (!string.IsNullOrEmpty(devMeta))
             {
-                var tempElemnt = XElement.Parse(devMeta);
-                var allItems = tempElemnt.Descendants("item");
+                var tempElement = XElement.Parse(devMeta);
+                var allItems = tempElement.Descendants("item");
                 foreach (var item in allItems)
                 {
                     element.Add(item);
@@ -56,8 +56,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             // language metadata exists.
             if (!string.IsNullOrEmpty(devLangMeta))
             {
-                var tempElemnt = XElement.Parse(devLangMeta);
-                var allItems = tempElemnt.Descendants("item");
+                var tempElement = XElement.Parse(devLangMeta);
+                var allItems = tempElement.Descendants("item");
                 foreach (var item in allItems)
                 {
                     langElement.Add(item);
@@ -101,13 +101,13 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             }
             if (!string.IsNullOrEmpty(solutionMeta))
             {
-                var tempElemnt = XElement.Parse(solutionMeta);
+                var tempElement = XElement.Parse(solutionMeta);
                 var allItems = element.Descendants("item");
                 foreach (var item in allItems)
                 {
                     // Matching is by name, and the first solution item wins. Items with no match
                     // keep their merged attributes.
-                    var solutionItems = tempElemnt.Descendants("item").Where(item3 => item3.Attribute("name").Value == item.Attribute("name").Value);
+                    var solutionItems = tempElement.Descendants("item").Where(item3 => item3.Attribute("name").Value == item.Attribute("name").Value);
                     if (solutionItems.Count() > 0)
                     {
                         var solutionItem = solutionItems.First();
@@ -204,7 +204,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         /// Loads filter metadata, optionally overlaid with the default saved solution for this
         /// filter.
         /// </summary>
-        public static string GetFilterMeta(string filterId, string languageId, bool loadDefaultSoultion)
+        public static string GetFilterMeta(string filterId, string languageId, bool loadDefaultSolution)
         {
             string solutionMeta = null;//方案数据
             string langMeta4 = null;
@@ -218,7 +218,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             // become UnitXml's base and custom language inputs.
             GetLanguageMeta(filterId, languageId, ref langMeta4, ref langMeta5);
 
-            if (loadDefaultSoultion)
+            if (loadDefaultSolution)
             {
                 solutionMeta = GetDefaultSolutionMeta(filterId);
             }
@@ -346,11 +346,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             XElement element = new XElement("root");
             if (!string.IsNullOrEmpty(solutionMeta))
             {
-                var tempElemnt = XElement.Parse(solutionMeta);
+                var tempElement = XElement.Parse(solutionMeta);
                 // Items are ordered by their numeric position. A missing or unparsable position
                 // sorts as -1 or 0, ahead of positioned items. OrderBy is stable, so ties keep
                 // document order.
-                var allItems = tempElemnt.Descendants("item").OrderBy(item => {
+                var allItems = tempElement.Descendants("item").OrderBy(item => {
                     int position = -1;
                     if (item.Attribute("position")!=null)
                     {

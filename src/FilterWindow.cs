@@ -49,13 +49,13 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             // The second model of the view is expected to be the UAPFilterBaseViewModel that
             // raises the filter and scheme events.
             UAPFilterBaseViewModel model = ((FoundationViewModel)view.ViewModel).Models[1] as UAPFilterBaseViewModel;            
-            model.FilterComplete += new FilterEventHandler(model_FilteComplete);
+            model.FilterComplete += new FilterEventHandler(model_FilterComplete);
             model.LoadFilterSolution += new SolutionEventHandler(model_LoadFilterSolution);
             return view;
         }
 
         //完成过滤完毕
-        void model_FilteComplete(object sender, FilterEventArgs e)
+        void model_FilterComplete(object sender, FilterEventArgs e)
         {
             this.FilterString = e.FilterString;
             this.ForSum = e.ForSum;

@@ -447,7 +447,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 this.FilterBaseViewModel.DataSource.tableHidden.Clear();
                 this.FilterBaseViewModel.DataSource.table.Columns.Clear();
                 this.FilterBaseViewModel.DataSource.tableHidden.Columns.Clear();
-                this.FilterBaseViewModel.DataSource.CrateDataTable();
+                this.FilterBaseViewModel.DataSource.CreateDataTable();
                 string tempErrString = string.Empty;
                 if (!this.FilterBaseViewModel.DataSource.IsOk(out tempErrString))
                 {
