@@ -21,13 +21,13 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             string safeFilterId = filterId == null ? null : filterId.Replace("'", "''");
             string strSql= string.Format(@"select XMLExpression from flt_solution where 
                 filterId=N'{0}'and isdefault = 1 and isadvance = 1",safeFilterId);
-            VoucherSrv _voucher = new VoucherSrv();
+            VoucherSrv voucherSrv = new VoucherSrv();
          
-            var items = _voucher.ExcuteSqlInData(strSql);
+            var dataSet = voucherSrv.ExcuteSqlInData(strSql);
 
-            if (items.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > 0)
             {
-                allFilterItem = items.Tables[0].Rows[0][0];
+                allFilterItem = dataSet.Tables[0].Rows[0][0];
             }
             return allFilterItem;
         }

@@ -53,10 +53,10 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 return null;
             }
-            XAttribute index = element.Attribute(attributeName);
-            if (index != null)
+            XAttribute attribute = element.Attribute(attributeName);
+            if (attribute != null)
             {
-                return index.Value;
+                return attribute.Value;
             }
             return "";
         }

@@ -46,8 +46,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         {
             filterAdvanceItems = FilterAdvanceMetaParser.GetItems(allFilterItem);
             //获取元素基本过滤器
-            string temp = FilterMeta.GetFilterMeta(this.filterId, this.languageId, false);
-            this.DataSource = new FilterAdvanceDataSource(filterAdvanceItems, temp);
+            string filterBaseXml = FilterMeta.GetFilterMeta(this.filterId, this.languageId, false);
+            this.DataSource = new FilterAdvanceDataSource(filterAdvanceItems, filterBaseXml);
         }
 
         /// <summary>

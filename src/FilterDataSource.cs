@@ -22,13 +22,13 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         //参照的未经过赋值的表
         internal DataTable tableHidden=null;
         internal Dictionary<string, FilterItem> filterItems;
-        string FilterMeta;
+        string filterMeta;
       
         string[] periodInfo;
         public FilterDataSource(string filter,string[] periodInfo)
         {   
             this.periodInfo = periodInfo;
-            this.FilterMeta = filter;
+            this.filterMeta = filter;
             filterItems = FilterMetaParser.GetItems(filter);
             CreateDataTable();
         }

@@ -71,7 +71,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 foreach (var item in items)
                 {
                     string itemName = item.Attribute("name").Value;
-                    var langItems = langElement.Descendants("item").Where(item4 => item4.Attribute("name").Value == item.Attribute("name").Value);
+                    var langItems = langElement.Descendants("item").Where(langItem => langItem.Attribute("name").Value == item.Attribute("name").Value);
                     // The item name is the fallback caption, so the caption attribute is known to
                     // exist for the override and the "@" check that follow.
                     if (item.Attribute("caption") == null)
@@ -107,7 +107,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 {
                     // Matching is by name, and the first solution item wins. Items with no match
                     // keep their merged attributes.
-                    var solutionItems = tempElement.Descendants("item").Where(item3 => item3.Attribute("name").Value == item.Attribute("name").Value);
+                    var solutionItems = tempElement.Descendants("item").Where(solutionElement => solutionElement.Attribute("name").Value == item.Attribute("name").Value);
                     if (solutionItems.Count() > 0)
                     {
                         var solutionItem = solutionItems.First();
@@ -207,22 +207,22 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         public static string GetFilterMeta(string filterId, string languageId, bool loadDefaultSolution)
         {
             string solutionMeta = null;//方案数据
-            string langMeta4 = null;
-            string langMeta5 = null;
+            string baseLangMeta = null;
+            string devLangMeta = null;
 
             string baseMeta = GetBaseFilterMeta(filterId);
 
             string devMeta = GetDevMeta(filterId);
 
-            // meta4 receives the standard language XML and meta5 the custom language XML. They
-            // become UnitXml's base and custom language inputs.
-            GetLanguageMeta(filterId, languageId, ref langMeta4, ref langMeta5);
+            // baseLangMeta receives the standard language XML and devLangMeta the custom language
+            // XML.
+            GetLanguageMeta(filterId, languageId, ref baseLangMeta, ref devLangMeta);
 
             if (loadDefaultSolution)
             {
                 solutionMeta = GetDefaultSolutionMeta(filterId);
             }
-            string meta = UnitXml(baseMeta, devMeta, solutionMeta, langMeta4, langMeta5);
+            string meta = UnitXml(baseMeta, devMeta, solutionMeta, baseLangMeta, devLangMeta);
             return meta;
         }
 
@@ -232,19 +232,19 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         public static string GetFilterMeta(string filterId, string languageId, string solutionId)
         {
             string solutionMeta = null;//方案数据
-            string langMeta4 = null;
-            string langMeta5 = null;
+            string baseLangMeta = null;
+            string devLangMeta = null;
 
             string baseMeta = GetBaseFilterMeta(filterId);
 
             string devMeta = GetDevMeta(filterId);
 
-            GetLanguageMeta(filterId, languageId, ref langMeta4, ref langMeta5);
+            GetLanguageMeta(filterId, languageId, ref baseLangMeta, ref devLangMeta);
             
             // GetSolutionMeta returns a root element even when no row is found. That string is
             // never empty, so UnitXml still runs its overlay; with no items, nothing changes.
             solutionMeta = GetSolutionMeta(solutionId);
-            string meta = UnitXml(baseMeta, devMeta, solutionMeta, langMeta4, langMeta5);
+            string meta = UnitXml(baseMeta, devMeta, solutionMeta, baseLangMeta, devLangMeta);
             return meta;
         }
 
@@ -258,7 +258,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             return value.Replace("'", "''");
         }
 
-        private static void GetLanguageMeta(string filterId, string languageId, ref string meta4, ref string meta5)
+        private static void GetLanguageMeta(string filterId, string languageId, ref string baseLangMeta, ref string devLangMeta)
         {
             var voucherSrv = new VoucherSrv();
             string cmdText = string.Format("select * from flt_definemeta_lang where filterid ='{0}'and LocaleID ='{1}'", EscapeSql(filterId), EscapeSql(languageId));
@@ -272,11 +272,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     string locNo = locItem["ProjectNO"];
                     if (locNo == "U870")
                     {
-                        meta4 = locItem["XMLExpression"];
+                        baseLangMeta = locItem["XMLExpression"];
                     }
                     else if (locNo == "U8CUSTDEF")
                     {
-                        meta5 = locItem["XMLExpression"];
+                        devLangMeta = locItem["XMLExpression"];
                     }
                 }
             }

@@ -220,18 +220,18 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             table.Columns.Add(new DataColumn("Operator"));
             table.Columns.Add(new DataColumn("IsMultSelect", typeof(bool)));
 
-            System.Collections.Generic.IEnumerable<XElement> filterAlin;
-            XElement xFL;
+            System.Collections.Generic.IEnumerable<XElement> matchedItems;
+            XElement matchedItem;
             // Positions from the expression overwrite Position on the FilterItem objects of the
             // passed dictionary. Items not in the expression keep their own Position. A
             // non-numeric position makes int.Parse throw.
             foreach (FilterItem item in filterItems.Values)
             {
-                filterAlin = filterList.Where(sluItm => (sluItm.Attribute("name").Value == item.Name));
-                if (filterAlin.Count() > 0)
+                matchedItems = filterList.Where(solutionItem => (solutionItem.Attribute("name").Value == item.Name));
+                if (matchedItems.Count() > 0)
                 {
-                    xFL = filterAlin.First();
-                    item.Position=int.Parse(xFL.Attribute("position").Value);
+                    matchedItem = matchedItems.First();
+                    item.Position=int.Parse(matchedItem.Attribute("position").Value);
                 }
             }
 
@@ -296,36 +296,36 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         /// </summary>
         public void ShowItems(bool showAll, IEnumerable<XElement> allFilter,IOrderedEnumerable<FilterItem> filterItemsAll)
         {
-            IEnumerable<XElement> filterAlin;
+            IEnumerable<XElement> matchedItems;
             DataRow row ;
-            XElement xFL;
+            XElement matchedItem;
             bool iscommon;            
             foreach (var item in filterItemsAll)
             {
                 // Items are matched to the expression by the name attribute, and only the first
                 // match is used.
-                filterAlin = allFilter.Where(sluItem => (sluItem.Attribute("name").Value == item.Name));
+                matchedItems = allFilter.Where(solutionItem => (solutionItem.Attribute("name").Value == item.Name));
                 row = this.table.NewRow();
                 row["Name"] = item.Name;
                 //表达式中有项目
-                if (filterAlin.Count() > 0)
+                if (matchedItems.Count() > 0)
                 {
-                    xFL = filterAlin.First();
+                    matchedItem = matchedItems.First();
                     // Only "1" marks a common item. When showAll is false, rows for non-common
                     // items are created but never added.
-                    iscommon = xFL.Attribute("iscommon").Value == "1";
+                    iscommon = matchedItem.Attribute("iscommon").Value == "1";
                     if (!showAll && !iscommon)
                     {
                         continue;
                     }
-                    row["Title"] = xFL.Attribute("caption").Value;
+                    row["Title"] = matchedItem.Attribute("caption").Value;
                     // Value1 and Value2 come from descvalue split on "[####]"; see GetDescValue.
-                    row["Value1"] = GetDescValue(xFL)[0];
-                    row["Value2"] = GetDescValue(xFL)[1];
-                    row["IsCommon"] = xFL.Attribute("iscommon").Value == "1" ? "True" : "False";
-                    row["Operator"] = xFL.Attribute("commonlogic").Value;
-                    row["IsRangeInput"] = GetRangeInputValue(xFL);
-                    row["IsMultSelect"] = xFL.Attribute("multselect").Value.ToLower() == "true" ? "True" : "False";
+                    row["Value1"] = GetDescValue(matchedItem)[0];
+                    row["Value2"] = GetDescValue(matchedItem)[1];
+                    row["IsCommon"] = matchedItem.Attribute("iscommon").Value == "1" ? "True" : "False";
+                    row["Operator"] = matchedItem.Attribute("commonlogic").Value;
+                    row["IsRangeInput"] = GetRangeInputValue(matchedItem);
+                    row["IsMultSelect"] = matchedItem.Attribute("multselect").Value.ToLower() == "true" ? "True" : "False";
 
                     // An operator of "like" is shown as empty, both here and for items that are
                     // not in the expression.

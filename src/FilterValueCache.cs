@@ -85,10 +85,10 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 using (IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    string directory = Path.Combine("Filter", appServerId + "$" + accId + "$" + userId + "$" + filterId + ".txt");
-                    if (isoFile.FileExists(directory))
+                    string path = Path.Combine("Filter", appServerId + "$" + accId + "$" + userId + "$" + filterId + ".txt");
+                    if (isoFile.FileExists(path))
                     {
-                        isoFile.DeleteFile(directory);
+                        isoFile.DeleteFile(path);
                     }
                 }
             }
@@ -102,8 +102,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             {
                 using (IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    var directory = Path.Combine("Filter", appServerId + "$" + accId + "$" + userId + "$" + filterId + ".txt");
-                    if (isoFile.FileExists(directory))
+                    var path = Path.Combine("Filter", appServerId + "$" + accId + "$" + userId + "$" + filterId + ".txt");
+                    if (isoFile.FileExists(path))
                     {
                         return true;
                     }

@@ -13,9 +13,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             IsImplement = true;
         }
 
-        public IsImplementAttribute(bool _isImplement)//构造函数 指定是否有实现
+        public IsImplementAttribute(bool isImplement)//构造函数 指定是否有实现
         {
-            IsImplement = _isImplement;
+            IsImplement = isImplement;
         }
 
         public bool IsImplement { get; set; }
