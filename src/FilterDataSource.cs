@@ -101,10 +101,9 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 //本月最后
                 case "@Date005":
                     // The first day of next month minus one day is the last day of this month,
-                    // which covers 28, 29, 30 and 31 day months. The "- 0" leaves the month
-                    // unchanged. This case and the week cases return a culture short date string,
-                    // not the year-month-day text.
-                    v = (Convert.ToDateTime(DateTime.Now.AddMonths(1).Year + "-" + (DateTime.Now.AddMonths(1).Month - 0) + "-" + "01").AddDays(-1)).ToShortDateString();
+                    // which covers 28, 29, 30 and 31 day months. This case and the week cases
+                    // return a culture short date string, not the year-month-day text.
+                    v = (Convert.ToDateTime(DateTime.Now.AddMonths(1).Year + "-" + DateTime.Now.AddMonths(1).Month + "-" + "01").AddDays(-1)).ToShortDateString();
                     break;                
                 //本年开始
                 case "@Date006":
@@ -129,7 +128,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 //本周开始
                 case "@Date009":
                     // Weeks run Sunday to Saturday. On a Wednesday addDay is 3, so the start is
-                    // today-3 and the end (118) is today+3. Next week is today+4 to today+10, and
+                    // today-3 and the end is today+3. Next week is today+4 to today+10, and
                     // last week is today-10 to today-4.
                     v = DateTime.Now.AddDays(-addDay(DateTime.Now.DayOfWeek.ToString().ToUpper())).ToShortDateString();
                     break;

@@ -185,11 +185,11 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     FieldName = GetAttributeValue(itemElement, "fieldname"),
                     Operator = GetAttributeValue(itemElement, "commonlogic"),
                     Value = GetDefaultData(itemElement),
-                    IsRangeInput = GetAttributeValue(itemElement, "rangeinput") == "1" ? true : false,
-                    NullAble = GetAttributeValue(itemElement, "mustinput") == "" ? true : GetAttributeValue(itemElement, "mustinput") == "0" ? true : false,
+                    IsRangeInput = GetAttributeValue(itemElement, "rangeinput") == "1",
+                    NullAble = GetAttributeValue(itemElement, "mustinput") == "" || GetAttributeValue(itemElement, "mustinput") == "0",
                     Caption = GetCaption(itemElement),
-                    IsCommon = GetAttributeValue(itemElement, "iscommon") == "1" ? true : false,
-                    IsMultSelect = GetAttributeValue(itemElement, "multselect") == null ? false : GetAttributeValue(itemElement, "multselect") == "1" ? true : false,
+                    IsCommon = GetAttributeValue(itemElement, "iscommon") == "1",
+                    IsMultSelect = GetAttributeValue(itemElement, "multselect") == "1",
                     Position = int.Parse(GetAttributeValue(itemElement, "position")),
                     RefType = GetAttributeValue(itemElement, "reftype")
                 };

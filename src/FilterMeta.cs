@@ -400,7 +400,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 var row = dv.Tables[0].Rows[0];
                 FilterSolution solution = new FilterSolution();
                 solution.SolutionId = solutionId;
-                solution.IsDefault = row["IsDefault"].ToLower() == "true" ? true : false;
+                solution.IsDefault = row["IsDefault"].ToLower() == "true";
                 solution.Name = row["SolutionName"];
                 solution.DisplaySolutionName = row["SolutionName"];
                 // Advance takes priority over public. A solution that is neither becomes Customer.

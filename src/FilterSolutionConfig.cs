@@ -105,8 +105,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         private static View CreateView()
         {
             string viewXaml = ResourceLoader.GetViewXaml("FilterSolution/FilterSolutionConfigView.xaml");
-            View View = Foundation.CreateView(viewXaml) as View;
-            return View;
+            return Foundation.CreateView(viewXaml) as View;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -73,7 +73,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                 }
                 return result;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return "";
             }
@@ -92,7 +92,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             { }
         }
 
@@ -113,7 +113,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -143,7 +143,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             { }
         }
     }

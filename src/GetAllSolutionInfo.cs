@@ -34,28 +34,26 @@ namespace UFIDA.U8.UAP.Runtime.Filter
             Solutions.Add(s);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                // i advances with the foreach, so each indexed read uses the current row.
-                int i = 0;
                 FilterSolution sInfo;
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
                     sInfo = new FilterSolution();
-                    sInfo.SolutionId = ds.Tables[0].Rows[i]["Id"];
-                    sInfo.IsDefault = ds.Tables[0].Rows[i]["IsDefault"] == "true";
-                    sInfo.Name = ds.Tables[0].Rows[i]["solutionName"];
+                    sInfo.SolutionId = row["Id"];
+                    sInfo.IsDefault = row["IsDefault"] == "true";
+                    sInfo.Name = row["solutionName"];
                     // Name keeps the stored name and only DisplaySolutionName gets the type
                     // suffix, e.g. "Q1" becomes "Q1" + TextResource.Public.
-                    sInfo.DisplaySolutionName = ds.Tables[0].Rows[i]["solutionName"];
-                    sInfo.XMLExpression = ds.Tables[0].Rows[i]["XMLExpression"];
+                    sInfo.DisplaySolutionName = row["solutionName"];
+                    sInfo.XMLExpression = row["XMLExpression"];
                     
                     // Public is tested before advanced, so a row flagged as both is listed as
                     // public; a row with neither flag is personal.
-                    if (ds.Tables[0].Rows[i]["isPublic"] == "true")
+                    if (row["isPublic"] == "true")
                     {
                         sInfo.Type = SolutionType.Public;
                         sInfo.DisplaySolutionName = sInfo.DisplaySolutionName + TextResource.Public; 
                     }
-                    else if (ds.Tables[0].Rows[i]["isAdvance"] == "true")
+                    else if (row["isAdvance"] == "true")
                     {
                         sInfo.Type = SolutionType.Advance;
                         sInfo.DisplaySolutionName = sInfo.DisplaySolutionName + TextResource.Advanced; 
@@ -67,7 +65,6 @@ namespace UFIDA.U8.UAP.Runtime.Filter
                     }
 
                     Solutions.Add(sInfo);
-                    i = i + 1;
                 }
             }
            
