@@ -13,8 +13,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
     public class FilterSolutionPropertyModel : FoundationViewModel
     {
         /// <summary>
-        /// Used to build the FilterSolutionEventArgs? No: kept only as the filter this scheme is
-        /// created for.
+        /// The filter this scheme is created for.
         /// </summary>
         string filterId = null;
 

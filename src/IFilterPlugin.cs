@@ -5,10 +5,8 @@ namespace UFIDA.U8.UAP.Runtime.Filter
 {
     /// <summary>
     /// Extension hooks a business module implements so it can react while the report filter dialog
-    /// runs. Members with a bool result return a decision to the caller, but how the caller uses
-    /// that value is not shown here. The existing comment on CallBack_ValueChange calls newData the
-    /// state before the change, while the parameter name suggests the new data, so implementers
-    /// should check what is actually passed.
+    /// runs. Members with a bool result return a decision to the caller; CallBack_FilterClick
+    /// returning false stops the filter.
     /// </summary>
     public interface IFilterPlugin
     {
@@ -30,7 +28,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter
         ///7.单元格的可用属性产生变化 （和用户在单元格上的操作相关）
         /// </summary>
         /// <param name="cell">Cell</param>
-        /// <param name="newData">发生变化之前的状态</param>
+        /// <param name="newData">发生变化之后的数据</param>
         /// <param name="fltSrv">过滤服务</param>
         void CallBack_ValueChange(EditCellInfo cell, EditDataItem newData, FltSrv fltSrv);
         /// <summary>

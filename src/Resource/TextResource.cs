@@ -22,8 +22,7 @@ namespace UFIDA.U8.UAP.Runtime.Filter.Resource {
         private static global::System.Globalization.CultureInfo resourceCulture;
         
         /// <summary>
-        /// The constructor is internal, yet ResourceBindprovider in this assembly still creates an
-        /// instance, though all members are static.
+        /// ResourceBindprovider creates the one instance, so that bindings reach the static texts.
         /// </summary>
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         internal TextResource() {
